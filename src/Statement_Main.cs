@@ -1,0 +1,162 @@
+using System;
+
+using System.Data;
+using System.Data.SqlClient;
+
+public class Statement_Main : DB_BaseClass
+{
+    #region Variables
+
+    public string Code;
+    public string User_Code;
+
+    public string Statement_Date;
+
+    public decimal In_Progress_Rial;
+    public decimal In_Progress_Euro;
+
+    public decimal In_Progress_Rial_C;
+    public decimal In_Progress_Euro_C;
+
+    public string In_Progress_Date;
+    public string In_Progress_Number;
+
+    public decimal Consultant_Sent_Rial;
+    public decimal Consultant_Sent_Euro;
+
+    public decimal Consultant_Sent_Rial_C;
+    public decimal Consultant_Sent_Euro_C;
+
+    public string Consultant_Sent_Date;
+    public string Consultant_Sent_Number;
+
+    public decimal Consultant_Confirmed_Rial;
+    public decimal Consultant_Confirmed_Euro;
+
+    public decimal Consultant_Confirmed_Rial_C;
+    public decimal Consultant_Confirmed_Euro_C;
+
+    public string Consultant_Confirmed_Date;
+    public string Consultant_Confirmed_Number;
+
+    public decimal TaskMaster_Confirmed_Rial;
+    public decimal TaskMaster_Confirmed_Euro;
+
+    public decimal TaskMaster_Confirmed_Rial_C;
+    public decimal TaskMaster_Confirmed_Euro_C;
+
+    public string TaskMaster_Confirmed_Date;
+    public string TaskMaster_Confirmed_Number;
+
+    public Stm_Deductions STMD;
+
+    #endregion
+
+    #region Methods
+
+    public Statement_Main()
+    {
+        
+    }
+
+    /// <summary>
+    /// Loads one statement by Code, then its deductions under the same Code.
+    /// </summary>
+    public static Statement_Main LoadStatement(string _Code)
+    {
+
+        Statement_Main Statement = new Statement_Main();
+        SqlConnection Connection = new SqlConnection(ConnectionStringStr);
+
+        Connection.Open();
+        string SelectCommand = "SELECT T.* FROM [dbo].[Statement_Main] T WHERE T.Code = @Code";
+
+        SqlDataAdapter da = new SqlDataAdapter(SelectCommand, Connection);
+        da.SelectCommand.Parameters.AddWithValue("@Code", (object)_Code ?? string.Empty);
+
+        DataTable tbl = new DataTable();
+        da.Fill(tbl);
+        Connection.Close();
+
+        // With no row this returns null, and only the first row is used if Code repeats.
+        if (tbl.Rows.Count > 0)
+        {
+            DataRow dr = tbl.Rows[0];
+
+
+            // Columns are read by position, so the table's column order must match these indexes.
+            // Columns 0 and 1 are skipped, and Code and User_Code stay unset after a load.
+            Statement.Statement_Date = dr[2].ToString();
+
+            // A NULL column becomes an empty string, and Convert.ToDecimal then throws; parsing
+            // follows the current culture.
+            Statement.In_Progress_Rial = Convert.ToDecimal(dr[3].ToString());
+            Statement.In_Progress_Euro = Convert.ToDecimal(dr[4].ToString());
+
+            Statement.In_Progress_Rial_C = Convert.ToDecimal(dr[5].ToString());
+            Statement.In_Progress_Euro_C = Convert.ToDecimal(dr[6].ToString());
+
+            Statement.In_Progress_Date = dr[7].ToString();
+            Statement.In_Progress_Number = dr[8].ToString();
+
+            Statement.Consultant_Sent_Rial = Convert.ToDecimal(dr[9].ToString());
+            Statement.Consultant_Sent_Euro = Convert.ToDecimal(dr[10].ToString());
+
+            Statement.Consultant_Sent_Rial_C = Convert.ToDecimal(dr[11].ToString());
+            Statement.Consultant_Sent_Euro_C = Convert.ToDecimal(dr[12].ToString());
+
+            Statement.Consultant_Sent_Date = dr[13].ToString();
+            Statement.Consultant_Sent_Number = dr[14].ToString();
+
+            Statement.Consultant_Confirmed_Rial = Convert.ToDecimal(dr[15].ToString());
+            Statement.Consultant_Confirmed_Euro = Convert.ToDecimal(dr[16].ToString());
+
+            Statement.Consultant_Confirmed_Rial_C = Convert.ToDecimal(dr[17].ToString());
+            Statement.Consultant_Confirmed_Euro_C = Convert.ToDecimal(dr[18].ToString());
+
+            Statement.Consultant_Confirmed_Date = dr[19].ToString();
+            Statement.Consultant_Confirmed_Number = dr[20].ToString();
+
+            Statement.TaskMaster_Confirmed_Rial = Convert.ToDecimal(dr[21].ToString());
+            Statement.TaskMaster_Confirmed_Euro = Convert.ToDecimal(dr[22].ToString());
+
+            Statement.TaskMaster_Confirmed_Rial_C = Convert.ToDecimal(dr[23].ToString());
+            Statement.TaskMaster_Confirmed_Euro_C = Convert.ToDecimal(dr[24].ToString());
+
+            Statement.TaskMaster_Confirmed_Date = dr[25].ToString();
+            Statement.TaskMaster_Confirmed_Number = dr[26].ToString();
+
+            // Deductions are loaded only after a row is found, so a missing statement costs no
+            // second query. STMD is never null here, because LoadStmDed returns an empty object
+            // when it finds no row.
+            Statement.STMD = Stm_Deductions.LoadStmDed(_Code);
+
+            return Statement;
+        }
+        else
+            return null;
+
+    }
+
+    #endregion
+
+    #region AddUpdate
+    public int AddUpdate()
+    {
+        // The array order must match the table's columns, with Code and User_Code first and two
+        // trailing "0" values last. A null date or number field throws on ToString, but unlike
+        // Justified it is not copied.
+        return base.AddUpdate(Table_Names.Statement_Main, new string[] {Code , User_Code,
+        Statement_Date , In_Progress_Rial.ToString() , In_Progress_Euro.ToString() , In_Progress_Rial_C.ToString() , In_Progress_Euro_C.ToString() ,
+        In_Progress_Date.ToString() , In_Progress_Number.ToString(),
+        Consultant_Sent_Rial.ToString() , Consultant_Sent_Euro.ToString(),Consultant_Sent_Rial_C.ToString() , Consultant_Sent_Euro_C.ToString(),
+        Consultant_Sent_Date.ToString() , Consultant_Sent_Number.ToString(),
+        Consultant_Confirmed_Rial.ToString() , Consultant_Confirmed_Euro.ToString(),Consultant_Confirmed_Rial_C.ToString(),Consultant_Confirmed_Euro_C.ToString(),
+        Consultant_Confirmed_Date.ToString() , Consultant_Confirmed_Number.ToString(),
+        TaskMaster_Confirmed_Rial.ToString(), TaskMaster_Confirmed_Euro.ToString(), TaskMaster_Confirmed_Rial_C.ToString() ,TaskMaster_Confirmed_Euro_C.ToString(),
+        TaskMaster_Confirmed_Date.ToString(),TaskMaster_Confirmed_Number.ToString(),"0","0"});
+
+    }
+
+    #endregion
+}
