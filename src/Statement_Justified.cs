@@ -91,8 +91,9 @@ public class Statement_Justified : DB_BaseClass
 
 
             // Columns are read by position, so the table's column order must match these indexes;
-            // columns 0 and 1 are not read, and Code and User_Code are never set on a loaded
-            // statement.
+            // Code and User_Code come from columns 0 and 1.
+            Statement.Code = dr[0].ToString();
+            Statement.User_Code = dr[1].ToString();
             Statement.Statement_Date = dr[2].ToString();
 
             // Convert.ToDecimal on the string form throws on a NULL column, because DBNull gives

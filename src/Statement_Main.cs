@@ -85,7 +85,9 @@ public class Statement_Main : DB_BaseClass
 
 
             // Columns are read by position, so the table's column order must match these indexes.
-            // Columns 0 and 1 are skipped, and Code and User_Code stay unset after a load.
+            // Code and User_Code come from columns 0 and 1.
+            Statement.Code = dr[0].ToString();
+            Statement.User_Code = dr[1].ToString();
             Statement.Statement_Date = dr[2].ToString();
 
             // A NULL column becomes an empty string, and Convert.ToDecimal then throws; parsing

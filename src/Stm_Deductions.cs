@@ -59,13 +59,13 @@ public class Stm_Deductions : DB_BaseClass
         Connection.Close();
 
         // With no row this returns a fresh object with every amount zero and the strings null,
-        // never null itself, so callers cannot tell "missing" from "all zero".
+        // never null itself; a loaded object has its Code set, a missing one leaves Code null.
         if (tbl.Rows.Count > 0)
         {
             DataRow dr = tbl.Rows[0];
 
-            // The values start at column 1 because column 0 is taken to be Code, which is not read
-            // back, so Code stays null after a load.
+            // Column 0 is Code; the values start at column 1.
+            Deductions.Code = dr[0].ToString();
             Deductions.Received_Rial = Convert.ToDecimal(dr[1].ToString());
             Deductions.Received_Euro = Convert.ToDecimal(dr[2].ToString());
 
