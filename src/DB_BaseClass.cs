@@ -19,7 +19,7 @@ public class DB_BaseClass
     /// </summary>
     public int AddUpdate(Table_Names Table, string[] Values)
     {
-        SqlConnection Connection = new SqlConnection(ConnectionStringStr);
+        using SqlConnection Connection = new SqlConnection(ConnectionStringStr);
 
         Connection.Open();
         string DeleteCommand = "DELETE FROM [dbo].[" + Table + "] WHERE Code = @P0";

@@ -67,7 +67,7 @@ public class Statement_Justified : DB_BaseClass
     {
 
         Statement_Justified Statement = new Statement_Justified();
-        SqlConnection Connection = new SqlConnection(ConnectionStringStr);
+        using SqlConnection Connection = new SqlConnection(ConnectionStringStr);
 
         Connection.Open();
         string SelectCommand = "SELECT T.* FROM [dbo].[Statement_Justified] T WHERE T.Code = @Code";
@@ -79,8 +79,8 @@ public class Statement_Justified : DB_BaseClass
 
         DataTable tbl = new DataTable();
         da.Fill(tbl);
-        // The table is filled before the connection closes, so it can be closed early. An
-        // exception in Fill skips the Close.
+        // The table is filled before the connection closes, so it can be closed early. If Fill
+        // throws, the using declaration still closes the connection.
         Connection.Close();
 
         // With no matching row this returns null, not an empty object, so callers must check for
@@ -148,16 +148,16 @@ public class Statement_Justified : DB_BaseClass
     {
         // The values go in a fixed order that must match the table's columns, Code and User_Code
         // first, then the same sequence the loader reads from column 2 on, then two trailing "0"
-        // values. Calling ToString on a null date or number field throws.
+        // values. A null string field is saved as NULL.
         return base.AddUpdate(Table_Names.Statement_Justified,new string[] {Code , User_Code,
         Statement_Date , In_Progress_Rial.ToString() , In_Progress_Euro.ToString() , In_Progress_Rial_C.ToString() , In_Progress_Euro_C.ToString() ,
-        In_Progress_Date.ToString() , In_Progress_Number.ToString(),
+        In_Progress_Date , In_Progress_Number,
         Consultant_Sent_Rial.ToString() , Consultant_Sent_Euro.ToString(),Consultant_Sent_Rial_C.ToString() , Consultant_Sent_Euro_C.ToString(),
-        Consultant_Sent_Date.ToString() , Consultant_Sent_Number.ToString(),
+        Consultant_Sent_Date , Consultant_Sent_Number,
         Consultant_Confirmed_Rial.ToString() , Consultant_Confirmed_Euro.ToString(),Consultant_Confirmed_Rial_C.ToString(),Consultant_Confirmed_Euro_C.ToString(),
-        Consultant_Confirmed_Date.ToString() , Consultant_Confirmed_Number.ToString(),
+        Consultant_Confirmed_Date , Consultant_Confirmed_Number,
         TaskMaster_Confirmed_Rial.ToString(), TaskMaster_Confirmed_Euro.ToString(), TaskMaster_Confirmed_Rial_C.ToString() ,TaskMaster_Confirmed_Euro_C.ToString(),
-        TaskMaster_Confirmed_Date.ToString(),TaskMaster_Confirmed_Number.ToString(),"0","0"});
+        TaskMaster_Confirmed_Date,TaskMaster_Confirmed_Number,"0","0"});
 
     }
 

@@ -66,7 +66,7 @@ public class Statement_Main : DB_BaseClass
     {
 
         Statement_Main Statement = new Statement_Main();
-        SqlConnection Connection = new SqlConnection(ConnectionStringStr);
+        using SqlConnection Connection = new SqlConnection(ConnectionStringStr);
 
         Connection.Open();
         string SelectCommand = "SELECT T.* FROM [dbo].[Statement_Main] T WHERE T.Code = @Code";
@@ -146,17 +146,16 @@ public class Statement_Main : DB_BaseClass
     public int AddUpdate()
     {
         // The array order must match the table's columns, with Code and User_Code first and two
-        // trailing "0" values last. A null date or number field throws on ToString, but unlike
-        // Justified it is not copied.
+        // trailing "0" values last. A null string field is saved as NULL.
         return base.AddUpdate(Table_Names.Statement_Main, new string[] {Code , User_Code,
         Statement_Date , In_Progress_Rial.ToString() , In_Progress_Euro.ToString() , In_Progress_Rial_C.ToString() , In_Progress_Euro_C.ToString() ,
-        In_Progress_Date.ToString() , In_Progress_Number.ToString(),
+        In_Progress_Date , In_Progress_Number,
         Consultant_Sent_Rial.ToString() , Consultant_Sent_Euro.ToString(),Consultant_Sent_Rial_C.ToString() , Consultant_Sent_Euro_C.ToString(),
-        Consultant_Sent_Date.ToString() , Consultant_Sent_Number.ToString(),
+        Consultant_Sent_Date , Consultant_Sent_Number,
         Consultant_Confirmed_Rial.ToString() , Consultant_Confirmed_Euro.ToString(),Consultant_Confirmed_Rial_C.ToString(),Consultant_Confirmed_Euro_C.ToString(),
-        Consultant_Confirmed_Date.ToString() , Consultant_Confirmed_Number.ToString(),
+        Consultant_Confirmed_Date , Consultant_Confirmed_Number,
         TaskMaster_Confirmed_Rial.ToString(), TaskMaster_Confirmed_Euro.ToString(), TaskMaster_Confirmed_Rial_C.ToString() ,TaskMaster_Confirmed_Euro_C.ToString(),
-        TaskMaster_Confirmed_Date.ToString(),TaskMaster_Confirmed_Number.ToString(),"0","0"});
+        TaskMaster_Confirmed_Date,TaskMaster_Confirmed_Number,"0","0"});
 
     }
 

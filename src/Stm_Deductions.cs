@@ -46,7 +46,7 @@ public class Stm_Deductions : DB_BaseClass
     {
 
         Stm_Deductions Deductions = new Stm_Deductions();
-        SqlConnection Connection = new SqlConnection(ConnectionStringStr);
+        using SqlConnection Connection = new SqlConnection(ConnectionStringStr);
 
         Connection.Open();
         string SelectCommand = "SELECT T.* FROM [dbo].[Stm_Deductions] T WHERE T.Code = @Code";

@@ -64,11 +64,13 @@ public class StatementTests : IClassFixture<StandIn>
     {
         Statement_Main Statement = Filled<Statement_Main>("M-1");
         Statement.STMD = Filled<Stm_Deductions>("M-1");
+        Statement.In_Progress_Date = null;
 
         Assert.Equal(1, Statement.AddUpdate());
         Assert.Equal(1, Statement.STMD.AddUpdate());
 
         Statement_Main Loaded = Statement_Main.LoadStatement("M-1");
+        Statement.In_Progress_Date = string.Empty;
         AssertSameFields(Statement, Loaded);
         AssertSameFields(Statement.STMD, Loaded.STMD);
     }
@@ -77,9 +79,11 @@ public class StatementTests : IClassFixture<StandIn>
     public void JustifiedStatementComesBack()
     {
         Statement_Justified Statement = Filled<Statement_Justified>("J-1");
+        Statement.TaskMaster_Confirmed_Number = null;
         Statement.AddUpdate();
 
         Statement_Justified Loaded = Statement_Justified.LoadStatement("J-1");
+        Statement.TaskMaster_Confirmed_Number = string.Empty;
         AssertSameFields(Statement, Loaded);
         Assert.Null(Loaded.STMD);
     }
