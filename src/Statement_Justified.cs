@@ -75,7 +75,7 @@ public class Statement_Justified : DB_BaseClass
         SqlDataAdapter da = new SqlDataAdapter(SelectCommand, Connection);
         // A null code is sent as an empty string, so it matches only rows whose Code is empty and
         // never throws.
-        da.SelectCommand.Parameters.AddWithValue("@Code", (object)_Code ?? string.Empty);
+        da.SelectCommand.Parameters.AddWithValue("@Code", _Code ?? string.Empty);
 
         DataTable tbl = new DataTable();
         da.Fill(tbl);

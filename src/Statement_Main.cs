@@ -72,7 +72,7 @@ public class Statement_Main : DB_BaseClass
         string SelectCommand = "SELECT T.* FROM [dbo].[Statement_Main] T WHERE T.Code = @Code";
 
         SqlDataAdapter da = new SqlDataAdapter(SelectCommand, Connection);
-        da.SelectCommand.Parameters.AddWithValue("@Code", (object)_Code ?? string.Empty);
+        da.SelectCommand.Parameters.AddWithValue("@Code", _Code ?? string.Empty);
 
         DataTable tbl = new DataTable();
         da.Fill(tbl);

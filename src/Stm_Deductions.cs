@@ -52,7 +52,7 @@ public class Stm_Deductions : DB_BaseClass
         string SelectCommand = "SELECT T.* FROM [dbo].[Stm_Deductions] T WHERE T.Code = @Code";
 
         SqlDataAdapter da = new SqlDataAdapter(SelectCommand, Connection);
-        da.SelectCommand.Parameters.AddWithValue("@Code", (object)_Code ?? string.Empty);
+        da.SelectCommand.Parameters.AddWithValue("@Code", _Code ?? string.Empty);
 
         DataTable tbl = new DataTable();
         da.Fill(tbl);
